@@ -1,0 +1,8 @@
+namespace NAND_Prog
+{
+    public abstract class AbstractProgramm : Operation
+    {
+        protected AbstractProgramm()
+        { }
+    }
+}

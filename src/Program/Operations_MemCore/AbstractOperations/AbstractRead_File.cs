@@ -1,0 +1,8 @@
+namespace NAND_Prog
+{
+    public abstract class AbstractRead : Operation
+    {
+        protected AbstractRead()
+        { }
+    }
+}

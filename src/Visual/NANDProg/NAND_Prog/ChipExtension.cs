@@ -1,0 +1,9 @@
+namespace NAND_Prog
+{
+    public class ChipExtension
+    {
+        public ChipExtension()
+        {
+        }              
+    }
+}
