@@ -784,11 +784,11 @@ namespace NAND_Prog
             // 
             // verifycatorBindingSource
             // 
-            this.verifycatorBindingSource.DataSource = typeof(NAND_Prog.Chip.Verifycator.Verifycator);
+            this.verifycatorBindingSource.DataSource = typeof(NAND_Prog.Verifycator);
             // 
             // dataproviderBindingSource
             // 
-            this.dataproviderBindingSource.DataSource = typeof(NAND_Prog.Chip.DataProvider.DataProvider);
+            this.dataproviderBindingSource.DataSource = typeof(NAND_Prog.DataProvider);
             // 
             // MainForm
             // 

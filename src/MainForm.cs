@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Web.Script.Serialization;
 using System.IO;
 using NAND_Prog.User;
-using NAND_Prog.Chip;
 using System.Diagnostics;
-using NAND_Prog.Chip.BadBlockProvider;
-using NAND_Prog.Chip.Verifycator;
-using NAND_Prog.Chip.DataProvider;
 using CyUSB;
 
 namespace NAND_Prog
@@ -133,7 +129,7 @@ namespace NAND_Prog
             dataproviderBindingSource.DataSource = _chip_provider.dataProvider;
 
             DataProvider_autoNameTargetFile_checkBox.DataBindings.Clear();
-            DataProvider_autoNameTargetFile_checkBox.DataBindings.Add(new Binding("CheckState", dataproviderBindingSource, "autoFileName", true, DataSourceUpdateMode.OnPropertyChanged));
+            DataProvider_autoNameTargetFile_checkBox.DataBindings.Add(new Binding("Checked", dataproviderBindingSource, "autoFileName", true, DataSourceUpdateMode.OnPropertyChanged));
 
             //label выбранной папки, по умолчанию Home_dir
             //прорачиваем значение через событие смены имени, чтобы выглядело красиво :)
@@ -180,6 +176,7 @@ namespace NAND_Prog
             LogHelper.statusLabel_2 = _statusLabel_2;
 
             LogHelper.timeSpanLabel = _timeSpanLabel;
+            InitHardware();
 
             // clear temp
             var direTemp = Path.Combine(Path.GetTempPath(), @"EvnoLio");

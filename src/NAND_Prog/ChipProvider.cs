@@ -1,7 +1,5 @@
 using CyUSB;
-using NAND_Prog.ChipStructInterfaces;
 using NAND_Prog.Deployers;
-using NAND_Prog.Devices;
 using NAND_Prog.Utility.UI;
 using NAND_Prog.UILib;
 using System;

@@ -22,7 +22,7 @@ namespace NAND_Prog
         public bool autofix { get; set; }
         Color _failStatusColor = Color.Red;
         Color _passStatusColor = Color.Green;
-        Color _undefinedStatusColor = Color.FromName("0");
+        Color _undefinedStatusColor = Color.Empty;
 
         TaskScheduler _UIContext = TaskScheduler.FromCurrentSynchronizationContext();
 

@@ -11,6 +11,8 @@ using System.Windows.Forms;
 
 namespace NAND_Prog.Deployers.ChipProvider
 {
+    using ChipMaker = NAND_Prog.ChipMaker;
+
     public partial class ChipProviderCreateNewChipUI : Form
     {
         private float _currentSize;

@@ -1,9 +1,8 @@
-using NAND_Prog.NandProg;
 using System.ComponentModel;
 
 namespace NAND_Prog
 {
-    public interface IRemaper
+    public interface IRemapper
     {
         void ChangeCheckedBloks(BindingList<Block> badBlocksTable);
         Page ReMap(Page page);

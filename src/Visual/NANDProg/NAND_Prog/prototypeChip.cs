@@ -28,8 +28,8 @@ namespace NAND_Prog
 
     public  class ChipPrototype:Prototype
     {
-        public object devManuf;
-        public object name;
+        public string devManuf;
+        public string name;
         public string chipID;
 
         // Memory organisation

@@ -1,0 +1,72 @@
+namespace NAND_Prog
+{
+    public enum Organization : byte
+    {
+        x8 = 1,
+        x16 = 2
+    }
+
+    public enum Vcc
+    {
+        v3_3,
+        v1_8
+    }
+
+    public enum Direction
+    {
+        In,
+        Out
+    }
+
+    public enum VerifyResult
+    {
+        Pass,
+        Fail,
+        NoteUse
+    }
+
+    public enum blockState
+    {
+        Good,
+        Bad
+    }
+
+    public enum bbRemaper
+    {
+        skip,
+        slice,
+        custom
+    }
+
+    public enum LoginResult
+    {
+        Ok,
+        Error
+    }
+
+    public enum OperationType
+    {
+        NotDefined,
+        Read,
+        Program,
+        Erase
+    }
+
+    public enum FlCh_instr
+    {
+        WriteCommand,
+        WriteAddress,
+        WriteData,
+        ReadData
+    }
+
+    public enum Based
+    {
+        Chip,
+        LUN,
+        MemoryArea,
+        Block,
+        Page,
+        Register
+    }
+}

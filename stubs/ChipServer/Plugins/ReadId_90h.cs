@@ -1,0 +1,24 @@
+// Chip plug-in served by the chip-server stand-in (stubs/ChipServer), compiled against NAND_Prog.exe.
+using System.ComponentModel.Composition;
+using NAND_Prog;
+
+[Export(typeof(Operation))]
+[ExportMetadata("Name", "ReadId_90h")]
+public class ReadId_90h : AbstractRead
+{
+    public ReadId_90h()
+    {
+        name = "Read";
+        based = typeof(Register);
+        chainInstructions.Add(new WriteCommand { command = 0x90, Implementation = GetCommandMG });
+        chainInstructions.Add(new WriteAddress { Implementation = GetAddressMG });
+        chainInstructions.Add(new ReadData { Implementation = ReadRegister });
+    }
+
+    private BufMG ReadRegister(ChipPart register)
+    {
+        var mg = new DataMG { direction = Direction.In };
+        mg.SetFrom(register.confMG);
+        return mg;
+    }
+}
