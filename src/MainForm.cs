@@ -28,6 +28,8 @@ namespace NAND_Prog
         }
 
         User.User _user;
+        bool _bbHandlersBound;
+        bool _dpHandlersBound;
 
         public User.User user
         {
@@ -83,12 +85,12 @@ namespace NAND_Prog
 
                 // доступ к определению метода инициализации таблицы бед блоков
                 initInvalidBloksAlgo_link.Text = _chip_provider.badBlockProvider.initInvalidBlocksAlgo.ToString().Split('.')[0];
-                initInvalidBloksAlgo_link.LinkClicked += (object sender, LinkLabelLinkClickedEventArgs e) => 
+                if (!_bbHandlersBound) initInvalidBloksAlgo_link.LinkClicked += (object sender, LinkLabelLinkClickedEventArgs e) => 
                 {
                     System.Diagnostics.Process.Start("https://github.com/EvnoLio/Wiki/wiki/Initiate-Invalid-Block#" + initInvalidBloksAlgo_link.Text.ToLower());
                 };
 
-                badBlock_skipRemap_radioButton.CheckedChanged += (object sender, EventArgs e) => 
+                if (!_bbHandlersBound) badBlock_skipRemap_radioButton.CheckedChanged += (object sender, EventArgs e) => 
                 {
                     if ((sender as RadioButton).Checked) //если выбрали это радио, перенастраиваем дата провайдер
                         _chip_provider.badBlockProvider.ChooseRemaper(bbRemaper.skip);
@@ -96,7 +98,7 @@ namespace NAND_Prog
                 tooltip.SetToolTip(badBlock_skipRemap_radioButton, "If when writing data to the chip, the data from the file falls on\r\n" +
                                         " the bed block - the recording does not occur (data skip)");
 
-                badBlock_sliceRemap_radioButton.CheckedChanged += (object sender, EventArgs e) =>
+                if (!_bbHandlersBound) badBlock_sliceRemap_radioButton.CheckedChanged += (object sender, EventArgs e) =>
                 {
                     if ((sender as RadioButton).Checked) //если выбрали это радио, перенастраиваем дата провайдер
                         _chip_provider.badBlockProvider.ChooseRemaper(bbRemaper.slice);
@@ -104,7 +106,7 @@ namespace NAND_Prog
                 tooltip.SetToolTip(badBlock_sliceRemap_radioButton, "If when writing data to the chip, the data from the file falls on the bed \r\n" +
                                         "block - the data is written to the next available block (data is shifted)");
 
-                badBlock_customRemap_radioButton.CheckedChanged += (object sender, EventArgs e) =>
+                if (!_bbHandlersBound) badBlock_customRemap_radioButton.CheckedChanged += (object sender, EventArgs e) =>
                 {
                     try
                     {
@@ -119,6 +121,7 @@ namespace NAND_Prog
                 };
                 tooltip.SetToolTip(badBlock_customRemap_radioButton, "If when writing data to the chip, the data from the file falls on the bed block \r\n"+
                                         "- the data is moved according to the algorithm implemented in the selected remapper"); 
+                _bbHandlersBound = true; // the handlers work on the current _chip_provider: bound once
             }
             catch
             {
@@ -135,7 +138,7 @@ namespace NAND_Prog
             //прорачиваем значение через событие смены имени, чтобы выглядело красиво :)
             DataProvider_selTargetFolder_label.Text = _chip_provider.dataProvider.targetFileFolder;
 
-            DataProvider_selTargetFolder_button.Click += (object s, EventArgs event_arg) =>
+            if (!_dpHandlersBound) DataProvider_selTargetFolder_button.Click += (object s, EventArgs event_arg) =>
             {
                 FolderBrowserDialog MyFolderDialog = new FolderBrowserDialog();
 
@@ -152,7 +155,7 @@ namespace NAND_Prog
                 }
             };
 
-            DataProvider_autoNameTargetFile_checkBox.CheckedChanged += (object s, EventArgs event_arg) =>
+            if (!_dpHandlersBound) DataProvider_autoNameTargetFile_checkBox.CheckedChanged += (object s, EventArgs event_arg) =>
             {
                 if ((s as CheckBox).Checked) // set
                 {
@@ -163,6 +166,7 @@ namespace NAND_Prog
                     DataProvider_save_groupBox.Enabled = false;
                 }
             };
+            _dpHandlersBound = true;
         }// EmployersBinding
 
         private void MainForm_Load(object sender, EventArgs e)

@@ -87,20 +87,22 @@ namespace NAND_Prog
             toolStrip.Add(toolStripItemVerify);
 
             ToolStripMenuItem toolStripItemVerifyWithSource = new ToolStripMenuItem("Compare " + part.name + " with source");
-            toolStripItemVerifyWithSource.Click += (sender, e) => 
+            toolStripItemVerifyWithSource.Click += async (sender, e) => 
             {
                 _verifyMode = VerifyMode.CompareWithSource;
-                RunVerifiyed(args.selectedParts, true);
+                await RunVerifiyed(args.selectedParts, true);
+                VerifyReport(args.selectedParts);
             };
             toolStripItemVerifyWithSource.Enabled = false;
             toolStripItemVerifyWithSource.ToolTipText = "Direct comparison of the contents of the file and the corresponding contents of the chip";
             toolStrip.Add(toolStripItemVerifyWithSource);
 
             ToolStripMenuItem verifyWithFF = new ToolStripMenuItem("Compare " + part.name + " with 0xFF");
-            verifyWithFF.Click += (sender, e) =>
+            verifyWithFF.Click += async (sender, e) =>
             {
                 _verifyMode = VerifyMode.CompareWithFF;
-                RunVerifiyed(args.selectedParts, true);
+                await RunVerifiyed(args.selectedParts, true);
+                VerifyReport(args.selectedParts);
             };
             verifyWithFF.Enabled = true;
             verifyWithFF.ToolTipText = "Direct comparison of the contents of the chip and the value of 0xFF. That is, checking the correct erasure of the chip";
@@ -520,7 +522,7 @@ namespace NAND_Prog
                 {
                     Chip.chipprovider.badBlockProvider.UnCheckBadBloks();
                 }
-                await Chip.chipprovider.StartTask(read_for_verify, null, this);
+                await Chip.chipprovider.StartTask(read_for_verify, new OperationEventArgs(selectedChipParts, read), this);
             }
             finally
             {
