@@ -119,7 +119,7 @@ namespace NAND_Prog
                 else
                     _targetFilePath = GetTargetFileName(args.selectedParts[0].fullName);
 
-                _saveDataFileStream = new FileStream(_targetFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+                _saveDataFileStream = new FileStream(_targetFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
                 CreateAndSaveJPNANDHeaderToFile(args);
                 LogHelper.Log(args.selectedParts[0].fullName + " save to " + _targetFilePath + Environment.NewLine);
                 return;

@@ -499,6 +499,8 @@ namespace NAND_Prog
 
              if (Chip.chipprovider.lastOperation.optBox.IsCheckedOption(typeof(UseSpareArea)))
                     read.optBox.CheckOption(typeof(UseSpareArea));
+                else
+                    read.optBox.UnCheckOption(typeof(UseSpareArea));
             }
               
             catch { throw; }
