@@ -48,7 +48,7 @@ namespace NAND_Prog.Tests
             Assert.Equal(new byte[] { 0x70, 0x00 }, command.SendData());
             Assert.Equal(2, command.GetNumberOfCycles());
 
-            var address = new AddressMG { numberOfCycles = 5, address = 0x0403020100UL + 0x0000000000, width = Organization.x8 };
+            var address = new AddressMG { numberOfCycles = 5, address = 0x0403020100UL, width = Organization.x8 };
             Assert.Equal(new byte[] { 0x00, 0x01, 0x02, 0x03, 0x04 }, address.SendData());
             address.width = Organization.x16;
             Assert.Equal(new byte[] { 0x00, 0, 0x01, 0, 0x02, 0, 0x03, 0, 0x04, 0 }, address.SendData());

@@ -47,26 +47,21 @@ namespace NAND_Prog
     public enum OperationType
     {
         NotDefined,
-        Read,
         Program,
         Erase
     }
 
+    /// <summary>
+    /// The instruction of a flow chart step
+    /// </summary>
     public enum FlCh_instr
     {
-        WriteCommand,
-        WriteAddress,
-        WriteData,
-        ReadData
     }
 
+    /// <summary>
+    /// The chip part a flow chart is based on
+    /// </summary>
     public enum Based
     {
-        Chip,
-        LUN,
-        MemoryArea,
-        Block,
-        Page,
-        Register
     }
 }
