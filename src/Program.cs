@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace NAND_Prog
@@ -10,6 +11,8 @@ namespace NAND_Prog
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // as on Windows, an error in an event handler is shown and the program goes on (Mono would end it)
+            Application.ThreadException += (object sender, ThreadExceptionEventArgs e) => LogHelper.LogError(e.Exception.Message);
             Application.Run(new MainForm());
         }
     }
