@@ -30,6 +30,9 @@ namespace NAND_Prog.UILib
         }
     }
 
+    /// <summary>
+    /// The button of the designer (a plain button)
+    /// </summary>
     public class MyButton : Button
     {
     }

@@ -52,10 +52,14 @@ namespace NAND_Prog
     }
 
     /// <summary>
-    /// The instruction of a flow chart step
+    /// The instruction of a flow chart step (as the Instruction classes)
     /// </summary>
     public enum FlCh_instr
     {
+        WriteCommand,
+        WriteAddress,
+        WriteData,
+        ReadData
     }
 
     /// <summary>
@@ -63,5 +67,11 @@ namespace NAND_Prog
     /// </summary>
     public enum Based
     {
+        Chip,
+        LUN,
+        MemoryArea,
+        Block,
+        Page,
+        Register
     }
 }
