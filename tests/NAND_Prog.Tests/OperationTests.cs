@@ -177,6 +177,33 @@ namespace NAND_Prog.Tests
             Assert.Contains("EVL64M08 - Reset", _program.WaitLog("Operation completed", _program.Log.LastIndexOf("- connected")));
         }
 
+        /// <summary>Runs the operation from the tree menu and gives the options its box offered.</summary>
+        private string[] OfferedOptions(ChipPart part, string operation)
+        {
+            string[] offered = null;
+            _program.Answer(form =>
+            {
+                var box = form as OptionBox;
+                if (box == null)
+                    return false;
+                offered = ProgramFixture.AllControls(box).OfType<CheckBox>().Where(x => x.Visible).Select(x => x.GetType().Name).ToArray();
+                box.runButton.PerformClick();
+                return true;
+            });
+            _program.RunMenu(part, operation);
+            return offered;
+        }
+
+        [Fact]
+        public void R08_EachOperationOffersTheOptionsThatApplyToIt()
+        {
+            Block block = ChipBlock(12);
+            Assert.Equal(new[] { "VerifyBySR", "IgnoreBadStatus" }, OfferedOptions(block, "Erase"));
+            Assert.Equal(new[] { "UseSpareArea" }, OfferedOptions(block.Page(0), "Read"));
+            Assert.Empty(OfferedOptions(ChipRegister("Id Register"), "Read"));
+            Assert.Empty(OfferedOptions(_program.Chip, "Reset"));
+        }
+
         private class TestRead : AbstractRead
         {
             public TestRead(params Instruction[] steps)
