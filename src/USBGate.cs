@@ -37,10 +37,6 @@ namespace NAND_Prog
         public void Init(CancellationToken token)
         {
             _token = token;
-            _endsession = false;
-            _transmittedBytes = 0;
-            _receivedBytes = 0;
-            _percent = 0;
         }
 
         public void DataSignature(byte[] signature)

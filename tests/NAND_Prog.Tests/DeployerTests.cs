@@ -45,9 +45,8 @@ namespace NAND_Prog.Tests
         private Dictionary<long, byte[]> ReadBack(ChipPart part)
         {
             string log = part is Chip ? _program.Click(_program.Form.quickReadAll_button) : _program.RunMenu(part, "Read");
-            string dump = log.Split(new[] { "save to " }, StringSplitOptions.None)[1].Split('\n')[0].Trim();
             long start, portion;
-            return Jpnand.Read(dump, out start, out portion);
+            return Jpnand.Read(ProgramFixture.FileIn(log, "save to "), out start, out portion);
         }
 
         private static byte[] DataOf(Dictionary<long, byte[]> records, int block, int page)
@@ -229,7 +228,7 @@ namespace NAND_Prog.Tests
             Register id = ChipRegister("Id Register");
             _program.RunMenu(id, "Read");
             string log = _program.RunMenu(id, "Save", "saved to");
-            string file = log.Split(new[] { "saved to " }, StringSplitOptions.None)[1].Split('\n')[0].Trim();
+            string file = ProgramFixture.FileIn(log, "saved to ");
             Assert.EndsWith(".bin", file);
             Assert.Equal(AdapterId, IOFile.ReadAllBytes(file));
         }

@@ -96,7 +96,7 @@ namespace NAND_Prog.Tests
             Assert.Contains("EVL64M08 - Read", log);
             Assert.Contains("Operation completed", log);
             long start, portion;
-            Dictionary<long, byte[]> records = Jpnand.Read(_program.NewestDump(), out start, out portion);
+            Dictionary<long, byte[]> records = Jpnand.Read(ProgramFixture.FileIn(log, "save to "), out start, out portion);
             Assert.Equal(0, start);
             Assert.All(records, x => Assert.True(x.Key % Jpnand.PageFull == 0 && x.Value.Length == portion && x.Value.Any(b => b != 0xFF)));
         }
@@ -137,7 +137,7 @@ namespace NAND_Prog.Tests
             _program.EnsureChip();
             int from = _program.LogLength;
             _program.Form.BeginInvoke((Action)(() => _program.Form.quickReadAll_button.PerformClick()));
-            string dump = _program.WaitLog("save to ", from).Split(new[] { "save to " }, StringSplitOptions.None)[1].Split('\n')[0].Trim();
+            string dump = ProgramFixture.FileIn(_program.WaitLog("save to ", from), "save to ");
             Thread.Sleep(1000);
             _program.Ui(() => ProgramFixture.AllControls(Application.OpenForms.OfType<Utility.UI.OperationCancel>().Single())
                 .OfType<Button>().Single().PerformClick());

@@ -44,8 +44,7 @@ namespace NAND_Prog.Tests
             File.WriteAllText(Path.Combine(WorkFolder, "config.json"), "{ \"server_url\": \"" + ServerUrl + "\" }");
             Environment.CurrentDirectory = WorkFolder;
 
-            Server = new ChipServerStub.Server(ServerUrl, DataFolder, Path.Combine(bin, "Plugins"));
-            Server.Start();
+            StartServer();
             KeepToken(SignIn(Email));
 
             var shown = new ManualResetEventSlim();
@@ -108,17 +107,9 @@ namespace NAND_Prog.Tests
         }
 
         /// <summary>Waits until the log, from position from on, holds the text; returns that part of the log.</summary>
-        public string WaitLog(string text, int from, int timeout = 120000)
+        public string WaitLog(string text, int from)
         {
-            string log = string.Empty;
-            for (int waited = 0; waited < timeout; waited += 100)
-            {
-                log = Log.Substring(from);
-                if (log.Contains(text))
-                    return log;
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException("No \"" + text + "\" in the log:" + Environment.NewLine + log);
+            return WaitLogAny(from, text);
         }
 
         /// <summary>The next modal window is answered by this handler (it returns true when it answered).</summary>
@@ -193,7 +184,7 @@ namespace NAND_Prog.Tests
 
         public string WaitLogAny(int from, params string[] texts)
         {
-            for (int waited = 0; waited < 60000; waited += 100)
+            for (int waited = 0; waited < 120000; waited += 100)
             {
                 string log = Log.Substring(from);
                 if (texts.Any(log.Contains))
@@ -265,6 +256,7 @@ namespace NAND_Prog.Tests
         /// <summary>Right-clicks the part in the tree and clicks the item of its menu; returns the log from there.</summary>
         public int ClickMenu(ChipPart part, string item)
         {
+            WaitNoDialog();
             TreeNode node = Node(part);
             int from = LogLength;
             Form.BeginInvoke((Action)(() =>
@@ -287,6 +279,7 @@ namespace NAND_Prog.Tests
 
         public string Click(Button button, params string[] ends)
         {
+            WaitNoDialog();
             int from = LogLength;
             Form.BeginInvoke((Action)(() => button.PerformClick()));
             return WaitLogAny(from, ends.Length > 0 ? ends : new[] { "Operation completed", "Operation canceled", "Operation is canceled" });
@@ -302,15 +295,17 @@ namespace NAND_Prog.Tests
             UiWait(() => BadBlocks.InitialInvalidBlocksEventHandler(null, EventArgs.Empty));
         }
 
-        public string TargetFolder
+        /// <summary>The file named in the log after the words (as "save to" or "saved to").</summary>
+        public static string FileIn(string log, string words)
         {
-            get { return Chip.chipprovider.dataProvider.targetFileFolder; }
+            return log.Split(new[] { words }, StringSplitOptions.None)[1].Split('\n')[0].Trim();
         }
 
-        /// <summary>The newest dump in the target folder.</summary>
-        public string NewestDump()
+        /// <summary>A click on the main window waits until the last dialog is answered: the window takes none before.</summary>
+        private void WaitNoDialog()
         {
-            return new DirectoryInfo(TargetFolder).GetFiles("*.jpnand").OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+            for (int waited = 0; waited < 30000 && Ui(() => Application.OpenForms.Cast<Form>().Any(x => x.Modal && x.Visible)); waited += 100)
+                Thread.Sleep(100);
         }
 
         public static IEnumerable<Control> AllControls(Control parent)
