@@ -64,6 +64,7 @@ namespace NAND_Prog
         {
             ToolTip tooltip = new System.Windows.Forms.ToolTip();
             Deployers_tabControl.Enabled = true;
+            badBlock_skipRemap_radioButton.Checked = true; // a new chip's bad-block provider starts with the skip remapper
 
             try
             {

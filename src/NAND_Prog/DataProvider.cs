@@ -420,6 +420,7 @@ namespace NAND_Prog
             finally
             {
                 _getDataFileStream.Close();
+                _getDataHandler = GetDataWithRemap;
             }
         }
 

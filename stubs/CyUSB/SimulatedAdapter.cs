@@ -2,8 +2,8 @@
 // It executes the operation signature that NAND_Prog's ConfigMG.OperationSignature builds:
 // width (0 = x8, 1 = x16), LUN, then per step a kind (CLE 0x80, ALE 0x40, WE 0x00, RE 0x20) and a
 // cycle count (high, low byte). CLE/ALE/WE steps take their bytes from the following out transfers
-// (one transfer feeds one step; bytes past the step's count are dropped), RE steps give bytes on the
-// in end point. The chip: x8, 2048 + 64 bytes a page, 64 pages a block, 64 blocks, 1 LUN, 2 column and
+// (bytes past a step's count go on to the next steps, as in the adapter's FIFO), RE steps give bytes on
+// the in end point. The chip: x8, 2048 + 64 bytes a page, 64 pages a block, 64 blocks, 1 LUN, 2 column and
 // 3 row address cycles; blocks 5, 22 and 41 are factory bad (spare byte 0 of their first page is 0x00)
 // and fail to program or erase. Commands: FF reset, 90 ID, EC ONFI parameter page, 00/30 read,
 // 80/10 program, 60/D0 erase, 70 status.
@@ -66,21 +66,25 @@ namespace CyUSB
                 if (_signature == null)
                     return StartSignature(buffer, length);
 
-                byte kind = _signature[2 + _step * 3];
-                if (kind == RE)
+                if (_signature[2 + _step * 3] == RE)
                     return false;
                 if (length >= 512)
                     Thread.Sleep(1);
 
-                int count = Math.Min(length, _stepBytesLeft);
-                for (int i = 0; i < count; i += BytesPerCycle())
+                for (int index = 0; index < length && _signature != null && _signature[2 + _step * 3] != RE; )
                 {
-                    if (kind == CLE) Command(buffer[i]);
-                    if (kind == ALE) _address.Add(buffer[i]);
-                    if (kind == WE) WriteData(buffer[i]);
+                    byte kind = _signature[2 + _step * 3];
+                    int count = Math.Min(length - index, _stepBytesLeft);
+                    for (int i = index; i < index + count; i += BytesPerCycle())
+                    {
+                        if (kind == CLE) Command(buffer[i]);
+                        if (kind == ALE) _address.Add(buffer[i]);
+                        if (kind == WE) WriteData(buffer[i]);
+                    }
+                    index += count;
+                    _stepBytesLeft -= count;
+                    NextStepIfDone();
                 }
-                _stepBytesLeft -= count;
-                NextStepIfDone();
                 return true;
             }
         }

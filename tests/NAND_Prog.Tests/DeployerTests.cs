@@ -106,6 +106,40 @@ namespace NAND_Prog.Tests
         }
 
         [Fact]
+        public void J09_ProgramAfterAReadTakesTheOffset()
+        {
+            ChipWithBadBlocks();
+            Block source = ChipBlock(4), target = ChipBlock(2);
+            _program.RunMenu(target, "Erase");
+            _program.RunMenu(source, "Erase");
+            Program(source, DumpFile("block4.jpnand", Jpnand.Offset(4, 0), Jpnand.Blocks(new[] { 4 }, Jpnand.PageData, 9)));
+            string dump = ProgramFixture.FileIn(_program.RunMenu(source, "Read"), "save to ");
+            Assert.Contains("Operation completed", Program(target, dump, true));
+            Assert.Equal(Jpnand.Pattern(4, 7, Jpnand.PageData, 9), DataOf(ReadBack(target), 2, 7));
+        }
+
+        [Fact]
+        public void J09_ProgramAfterAChipLoadUsesTheRemapperTheTabShows()
+        {
+            _program.EnsureChip();
+            try
+            {
+                Choose("badBlock_sliceRemap_radioButton");
+                _program.LoadChip("EVL64M08");
+                ChipWithBadBlocks();
+                _program.Click(_program.Form.quickEraseAll_button);
+                _program.AnswerFile(DumpFile("reloaded.jpnand", 0, Jpnand.Blocks(new[] { 4, 5, 6 }, Jpnand.PageData, 10)));
+                _program.Click(_program.Form.quickProgramAll_button);
+                bool slice = _program.Ui(() => _program.Find<RadioButton>("badBlock_sliceRemap_radioButton").Checked);
+                Assert.Equal(Jpnand.Pattern(slice ? 5 : 6, 0, Jpnand.PageData, 10), DataOf(ReadBack(_program.Chip), 6, 0));
+            }
+            finally
+            {
+                Choose("badBlock_skipRemap_radioButton");
+            }
+        }
+
+        [Fact]
         public void J10_EraseLeavesBadBlocksOutUnlessTheirStatusIsIgnored()
         {
             Chip chip = ChipWithBadBlocks();
@@ -209,6 +243,18 @@ namespace NAND_Prog.Tests
         }
 
         [Fact]
+        public void J13_CompareWithSourceAfterProgrammingAConvertedBinWithoutSpare()
+        {
+            Chip chip = ChipWithBadBlocks();
+            string bin = ConvertedBin("blocks4-6.bin", Enumerable.Range(4 * Jpnand.Pages, 3 * Jpnand.Pages));
+            _program.Click(_program.Form.quickEraseAll_button);
+            chip.GetProgrammOperation().optBox.UnCheckOption(typeof(UILib.UseSpareArea));
+            _program.AnswerFile(Path.ChangeExtension(bin, "jpnand"));
+            _program.Click(_program.Form.quickProgramAll_button);
+            Assert.Contains("Verified objects are equal to the buffer", _program.RunMenu(chip, "Compare EVL64M08 with source", "equal to the buffer"));
+        }
+
+        [Fact]
         public void J14_HexViewShowsTheReadPages()
         {
             Block block = ChipBlock(5);
@@ -233,18 +279,25 @@ namespace NAND_Prog.Tests
             Assert.Equal(AdapterId, IOFile.ReadAllBytes(file));
         }
 
+        /// <summary>Writes a .bin of the whole chip with pattern data (data and spare) in the pages and converts it to .jpnand as the tree menu does.</summary>
+        private string ConvertedBin(string name, IEnumerable<int> pages)
+        {
+            string bin = Path.Combine(_program.WorkFolder, name);
+            byte[] image = Enumerable.Repeat((byte)0xFF, Jpnand.BlockCount * Jpnand.Pages * Jpnand.PageFull).ToArray();
+            foreach (int page in pages)
+                Jpnand.Pattern(page / Jpnand.Pages, page % Jpnand.Pages, Jpnand.PageFull).CopyTo(image, page * Jpnand.PageFull);
+            IOFile.WriteAllBytes(bin, image);
+            _program.AnswerFile(bin);
+            _program.RunMenu(_program.Chip, "Convert *.bin to *.jpnand", "OK");
+            return bin;
+        }
+
         [Fact]
         public void J16_ConvertBinToJpnandAndBack()
         {
             _program.EnsureChip();
-            string bin = Path.Combine(_program.WorkFolder, "image.bin");
-            byte[] image = Enumerable.Repeat((byte)0xFF, Jpnand.BlockCount * Jpnand.Pages * Jpnand.PageFull).ToArray();
-            for (int page = 0; page < 3 * Jpnand.Pages; page += 5)
-                Jpnand.Pattern(page / Jpnand.Pages, page % Jpnand.Pages, Jpnand.PageFull).CopyTo(image, page * Jpnand.PageFull);
-            IOFile.WriteAllBytes(bin, image);
-
-            _program.AnswerFile(bin);
-            _program.RunMenu(_program.Chip, "Convert *.bin to *.jpnand", "OK");
+            string bin = ConvertedBin("image.bin", Enumerable.Range(0, 3 * Jpnand.Pages).Where(x => x % 5 == 0));
+            byte[] image = IOFile.ReadAllBytes(bin);
             long start, portion;
             Dictionary<long, byte[]> records = Jpnand.Read(Path.ChangeExtension(bin, "jpnand"), out start, out portion);
             Assert.Equal(Jpnand.PageFull, portion);

@@ -79,7 +79,11 @@ namespace NAND_Prog
             if (byteRepository != null)
                 return byteRepository;
 
-            return Chip.chipprovider.dataProvider.GetData(owner);
+            byte[] data = Chip.chipprovider.dataProvider.GetData(owner);
+            byte[] sized = new byte[_numberOfcycles]; // the size the operation signature gives the step: bytes of the file past it stay out, missing ones are 0xFF
+            for (int i = 0; i < sized.Length; i++)
+                sized[i] = i < data.Length ? data[i] : byte.MaxValue;
+            return sized;
         }
 
         public ChipPart inDataReportRecipient
