@@ -175,14 +175,16 @@ namespace NAND_Prog
         {
             if (string.IsNullOrEmpty(message))
                 return;
-            Log("Error :", _tabPosition + 1);
-            Log(message, _tabPosition + 2);
+            int tab_position = _tabPosition;
+            Log("Error :", tab_position + 1);
+            Log(message, tab_position + 2);
             Log(System.Environment.NewLine);
         }
         internal static void LogWarning(string message)
         {
-            Log("Warning :", _tabPosition + 1);
-            Log(message, _tabPosition + 2);
+            int tab_position = _tabPosition;
+            Log("Warning :", tab_position + 1);
+            Log(message, tab_position + 2);
             Log(System.Environment.NewLine);
         }
     }

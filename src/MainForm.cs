@@ -54,7 +54,7 @@ namespace NAND_Prog
                 var data = serializer.Deserialize<Dictionary<String, String>>(jsonString);
                 return data;
             }
-            catch
+            catch (FileNotFoundException)
             {
                 throw new Exception("No find config file");
             }

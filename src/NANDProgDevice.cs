@@ -208,7 +208,8 @@ namespace NAND_Prog
             {
                 if (disposing)
                 {
-                    _usbGate.Dispose();
+                    if (_usbGate != null)
+                        _usbGate.Dispose();
                 }
                 // Note disposing has been done.
                 disposed = true;

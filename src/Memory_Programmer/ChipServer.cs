@@ -105,7 +105,7 @@ namespace NAND_Prog
                 HttpResponseMessage response = await _httpClient.GetAsync(_uri_getChipDependency + dependency);
                 response.EnsureSuccessStatusCode();
                 
-                using (FileStream fs = new FileStream(Path.Combine(Directory.GetCurrentDirectory(), "ChipPart", dependency + ".dll"), FileMode.OpenOrCreate))
+                using (FileStream fs = new FileStream(Path.Combine(Directory.GetCurrentDirectory(), "ChipPart", dependency + ".dll"), FileMode.Create))
                 {
                     await response.Content.CopyToAsync(fs);
                     fs.Flush();
@@ -299,6 +299,8 @@ namespace NAND_Prog
                                         "You have reached your limit for today.\r\n" +
                                         "Try it tomorrow.\r\n");
                 }
+                if (resp == null)
+                    throw;
 
                 throw new Exception("Something went wrong on the server.\r\n");
             }

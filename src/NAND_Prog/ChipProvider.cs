@@ -169,7 +169,7 @@ namespace NAND_Prog
                 {
                     MyToolStripMenuItem mi = new MyToolStripMenuItem(dpart_operation.name);
                     mi.operationArgs = new OperationEventArgs(new List<ChipPart>() { selectedChipPart }, dpart_operation);
-                    mi.Click += RunOperation;
+                    mi.Click += async (object s, OperationEventArgs args) => await RunOperation(s, args);
                     tv.ContextMenuStrip.Items.Add(mi);
                 }
 
@@ -223,7 +223,7 @@ namespace NAND_Prog
                     MyToolStripMenuItem mi = new MyToolStripMenuItem(dpart_operation.name);
                     mi.Tag = dpart_operation;
                     mi.operationArgs = new OperationEventArgs(new List<ChipPart>() { selectedChPrt }, dpart_operation);
-                    mi.Click += RunOperation;
+                    mi.Click += async (object s, OperationEventArgs args) => await RunOperation(s, args);
                     chipView.ContextMenuStrip.Items.Add(mi);
                 }
 
@@ -274,7 +274,7 @@ namespace NAND_Prog
             var oea = new OperationEventArgs(new List<ChipPart> {
                         _chip }, ro);
 
-            RunOperation(this, oea);
+            await RunOperation(this, oea);
         }
 
         internal async Task DoReadAll()
@@ -285,7 +285,7 @@ namespace NAND_Prog
 
             var oea = new OperationEventArgs(new List<ChipPart> {
                         _chip }, ro);
-            RunOperation(this, oea);
+            await RunOperation(this, oea);
         }
 
         internal async Task DoEraseAll()
@@ -304,7 +304,7 @@ namespace NAND_Prog
 
             var oea = new OperationEventArgs(new List<ChipPart> {
                         _chip }, o);
-            RunOperation(this, oea);
+            await RunOperation(this, oea);
         }
 
         internal async Task DoProgrammAll()
@@ -323,10 +323,10 @@ namespace NAND_Prog
 
             var oea = new OperationEventArgs(new List<ChipPart> {
                         _chip }, o);
-            RunOperation(this, oea);
+            await RunOperation(this, oea);
         }
 
-        public async void RunOperation(object sender, OperationEventArgs operationArgs)
+        public async Task RunOperation(object sender, OperationEventArgs operationArgs)
         {
             Operation operation = operationArgs.operation;
             string msg = string.Empty;

@@ -201,7 +201,7 @@ namespace NAND_Prog
             }
             catch
             {
-                throw new Exception();
+                throw;
             }
         }
 
@@ -336,7 +336,7 @@ namespace NAND_Prog
             }
             catch
             {
-                throw new Exception();
+                throw;
             }
         }
 
@@ -346,9 +346,9 @@ namespace NAND_Prog
             if (fileHeader.startOffset != selectedPart.OffSet())
             {
                 DialogResult dr = MessageBox.Show(" Selected file will be written with an offset. The starting object will be " + selectedPart.fullName + " .\r\n" +
-                    "Really programm ?");
+                    "Really programm ?", "", MessageBoxButtons.OKCancel);
                 if (dr != DialogResult.OK)
-                    throw new Exception();
+                    throw new OperationCanceledException();
             }
             return result;
         }

@@ -45,6 +45,8 @@ namespace NAND_Prog.Tests
         [Fact]
         public void J03_SearchLoadsTheChipAndItsPartsIntoTheTree()
         {
+            string part = System.IO.Path.Combine(_program.WorkFolder, "ChipPart", "ReadStatus_70h.dll");
+            System.IO.File.WriteAllBytes(part, new byte[300000]);
             Assert.Contains("1 chip(s) found", _program.Search("EVL64"));
             Assert.Equal(new[] { "EVL64M08" }, _program.SearchHits());
             Assert.Contains("No chip found", _program.Search("NO-SUCH-CHIP"));
@@ -58,6 +60,8 @@ namespace NAND_Prog.Tests
             _program.LoadChip("EVL64M08");
             AssertTree("EVL64M08", 64);
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(_program.WorkFolder, "ChipPart", "PageRead_00h_30h.dll")));
+            using (var client = new System.Net.WebClient())
+                Assert.Equal(client.DownloadData(_program.ServerUrl + "/chip/getDependency/ReadStatus_70h"), System.IO.File.ReadAllBytes(part));
         }
 
         private void AssertTree(string chipName, int blocks)

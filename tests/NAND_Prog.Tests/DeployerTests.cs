@@ -114,6 +114,16 @@ namespace NAND_Prog.Tests
             _program.RunMenu(source, "Erase");
             Program(source, DumpFile("block4.jpnand", Jpnand.Offset(4, 0), Jpnand.Blocks(new[] { 4 }, Jpnand.PageData, 9)));
             string dump = ProgramFixture.FileIn(_program.RunMenu(source, "Read"), "save to ");
+            _program.AnswerFile(dump);
+            _program.Answer(form =>
+            {
+                Button cancel = ProgramFixture.AllControls(form).OfType<Button>().OrderBy(x => x.Text != "Cancel").FirstOrDefault();
+                if (!form.GetType().Name.Contains("MessageBox") || cancel == null)
+                    return false;
+                cancel.PerformClick();
+                return true;
+            });
+            Assert.Contains("Operation is canceled", _program.RunMenu(target, "Program"));
             Assert.Contains("Operation completed", Program(target, dump, true));
             Assert.Equal(Jpnand.Pattern(4, 7, Jpnand.PageData, 9), DataOf(ReadBack(target), 2, 7));
         }
@@ -259,6 +269,10 @@ namespace NAND_Prog.Tests
         {
             Block block = ChipBlock(5);
             _program.RunMenu(block, "Read");
+            myByteViewer viewer = _program.Ui(() => ProgramFixture.AllControls(_program.Find<Panel>("dataViewer_panel")).OfType<myByteViewer>().Single());
+            VScrollBar scrollBar = _program.Ui(() => viewer.Controls.OfType<VScrollBar>().Single());
+            _program.Ui(() => scrollBar.Value = scrollBar.Maximum - 14);
+            Assert.Same(block.Page(1), viewer.StartPage);
             Label noData = _program.Ui(() => ProgramFixture.AllControls(_program.Find<Panel>("dataViewer_panel")).OfType<Label>().Single());
             TreeView tree = Chip.chipprovider.chipView;
 

@@ -92,7 +92,9 @@ namespace NAND_Prog.Tests
             _program.EnsureChip();
             Assert.Contains("EVL64M08 - Reset", _program.Click(_program.Form.quickReset_button));
 
-            string log = _program.Click(_program.Form.quickReadAll_button);
+            int from = _program.LogLength;
+            _program.UiWait(() => Chip.chipprovider.DoReadAll());
+            string log = _program.Log.Substring(from);
             Assert.Contains("EVL64M08 - Read", log);
             Assert.Contains("Operation completed", log);
             long start, portion;

@@ -37,6 +37,7 @@ namespace NAND_Prog.Tests
 
             string log = _program.Click(_program.Form.quickReadAll_button, "Operation canceled");
             Assert.Contains("No chip selected", log);
+            new NANDProgDevice().Dispose();
         }
 
         [Fact]
@@ -108,6 +109,10 @@ namespace NAND_Prog.Tests
             Assert.Same(last, chip.PreviousPage(null));
             Assert.Same(memory.Block(0).Page(63), chip.PreviousPage(memory.Block(1).Page(0)));
             Assert.Throws<ArgumentOutOfRangeException>(() => chip.PreviousPage(first));
+
+            Assert.True(memory.Block(1).Page(63) <= memory.Block(2).Page(0));
+            Assert.True(memory.Block(2).Page(0) >= memory.Block(1).Page(63));
+            Assert.Same(memory, chip.Find(typeof(MemoryArea), 0));
         }
     }
 }

@@ -48,6 +48,8 @@ namespace NAND_Prog
                 byte[] data;
                 if (e.selectedParts[0] is Register)
                 {
+                    _bv.StartPage = null;
+                    _bv.FinishPage = null;
                     try
                     {
                         data = (e.selectedParts[0] as Register).GetContent();
@@ -71,6 +73,8 @@ namespace NAND_Prog
                         selected_page = e.selectedParts[0].Find(typeof(Page), 0) as Page;
                         _startPage = selected_page;
                         _finishPage = e.selectedParts[0].LastPage();
+                        _bv.StartPage = _startPage;
+                        _bv.FinishPage = _finishPage;
                     }
                     try
                     {
@@ -80,6 +84,7 @@ namespace NAND_Prog
                     {
                         _startPage = null;
                         _finishPage = null;
+                        _bv.NoDataMessage();
                         return;
                     }
                 }
@@ -143,6 +148,7 @@ namespace NAND_Prog
                 try
                 {
                     ShowData(Chip.chipprovider.dataProvider.GetDataForViewer(page));
+                    _bv.StartPage = page;
                 }
                 catch 
                 {
@@ -211,7 +217,7 @@ namespace NAND_Prog
                 else
                 {
                     StartPage = Chip.instance.NextPage(StartPage);
-                    SetBytes(Chip.chipprovider.dataProvider.GetData(StartPage));
+                    SetBytes(Chip.chipprovider.dataProvider.GetDataForViewer(StartPage));
                 }
 
             }

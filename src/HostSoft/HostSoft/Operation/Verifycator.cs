@@ -692,7 +692,7 @@ namespace NAND_Prog
                 {
                     message += "[ " + _unverifiedChipParts[i].Path() + "." + _unverifiedChipParts[i].name + " ] \r\n ";
 
-                    if (i == 5 && _unverifiedChipParts.Count > 5)
+                    if (i == 5 && _unverifiedChipParts.Count > 6)
                     {
                         message += "... and more pages";
                         break;
@@ -753,7 +753,7 @@ namespace NAND_Prog
                 {
                     message += "[ " + parts[i].Path() + "." + parts[i].name + " ] \r\n ";
 
-                    if (i == 5 && parts.Count > 5)
+                    if (i == 5 && parts.Count > 6)
                     {
                         message += "... and more blocks";
                         break;
@@ -785,7 +785,7 @@ namespace NAND_Prog
                 {
                     message += "[ " + _unverifiedChipParts[i].Path() + "." + _unverifiedChipParts[i].name + " ] \r\n ";
 
-                    if (i == 5 && _unverifiedChipParts.Count > 5)
+                    if (i == 5 && _unverifiedChipParts.Count > 6)
                     {
                         message += "... and more pages";
                         break;

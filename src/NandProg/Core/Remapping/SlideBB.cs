@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace NAND_Prog
 {
-    public partial class SlideBB : IRemaper
+    public partial class SlideBB : IRemapper
     {
         private BindingList<Block> _bbTable;
 

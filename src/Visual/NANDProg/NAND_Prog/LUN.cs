@@ -49,6 +49,7 @@ namespace NAND_Prog
             catch (System.ComponentModel.Composition.CompositionException exep)
             {
                 System.Windows.Forms.MessageBox.Show(exep.ToString());
+                throw;
             }
         }
 
@@ -132,7 +133,7 @@ namespace NAND_Prog
             {
                 try
                 {
-                    result = GetSubPart()[index];
+                    result = GetSubPart().FindAll(part => part.GetType() == typePart)[index];
                 }
                 catch (ArgumentOutOfRangeException)
                 {

@@ -56,7 +56,7 @@ namespace NAND_Prog
             }
             catch
             {
-                
+                throw;
             }
         }
 
