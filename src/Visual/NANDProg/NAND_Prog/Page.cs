@@ -221,7 +221,7 @@ namespace NAND_Prog
         }
         public static bool operator >= (Page page1, Page page2)
         {
-            if (page1.parent.parent.parent.id > page2.parent.parent.parent.id || page1.parent.parent.parent.id == page2.parent.parent.parent.id && (page1.parent.id > page2.parent.id || page1.parent.id == page2.parent.id && page1.id >= page2.id))
+            if (page2 <= page1)
             {
                 return true;
             }
