@@ -36,7 +36,7 @@ namespace NAND_Prog
             AddressToBuf(ref buf);
 
             if (width == Organization.x16)
-                return ConvertToWorld(buf);
+                return ConvertToWord(buf);
 
             return buf;
         }
@@ -45,7 +45,7 @@ namespace NAND_Prog
         /// Sets the number of cycles and the address from the flow chart step.
         /// </summary>
         /// <param name="owner">The owner.</param>
-        /// <param name="instruction">Value contained address, if null, that method will call GetObjectAdrress  </param>
+        /// <param name="instruction">Value contained address, if null, that method will call GetObjectAddress  </param>
 
         public override void SetFrom(ConfigMG owner, FlowChart.CellFlCh instruction)
         {
@@ -56,7 +56,7 @@ namespace NAND_Prog
                 address = (ulong) instruction.Value;
                 return;
             }
-            address = owner.GetObjectAdrress();
+            address = owner.GetObjectAddress();
         }
     }
 }

@@ -7,10 +7,10 @@ namespace NAND_Prog
         ulong _address;
         bool _badStatus;
 
-        public override int id { get => cj;
+        public override int id { get => _id;
             set {
-                cj = value;
-                GenerateAdrress(); 
+                _id = value;
+                GenerateAddress(); 
             }
         }
 
@@ -55,7 +55,7 @@ namespace NAND_Prog
             }
         }
 
-        void GenerateAdrress()
+        void GenerateAddress()
         {
             _address = (ulong) id * Chip.memOrg.pagesPB;
         }

@@ -59,7 +59,7 @@ namespace NAND_Prog
         public virtual void SetFrom(FlowChart.CellFlCh instruction)
         {}
 
-        protected byte[] ConvertToWorld(byte[] buffer)
+        protected byte[] ConvertToWord(byte[] buffer)
         {
             byte[] tmp_buf = new byte[buffer.Length*2];
             for (int i = 0; i < tmp_buf.Length; i++)

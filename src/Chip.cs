@@ -82,18 +82,18 @@ namespace NAND_Prog
 
                 for (int i = 0; i < memOrg.LUNs; i++)
                 {
-                    LUN LUN = new LUN(this, temp_chip);
-                    LUN.id = i;
-                    LUN.name = "CE" + i;
+                    LUN lun = new LUN(this, temp_chip);
+                    lun.id = i;
+                    lun.name = "CE" + i;
 
                     foreach (Operation operation in operations)
                     {
                         if (operation.based == typeof(LUN))
                         {
-                            LUN.AddOperation(operation);
+                            lun.AddOperation(operation);
                         }
                     }
-                    AddPart(LUN);
+                    AddPart(lun);
                 }
             }
             catch(CompositionException exception)

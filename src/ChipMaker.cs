@@ -125,15 +125,15 @@ namespace NAND_Prog
                 {
                     LogHelper.Log("Chip with ID = " + strChipId+" not found in database\r\n");
 
-                    Register onfyReg = CreateONFYRegister();
+                    Register onfiReg = CreateONFIRegister();
 
                     LogHelper.Log("Try read ONFY Parameter Page ... wait");
-                    await IdentChipByONFY(onfyReg);
+                    await IdentChipByONFI(onfiReg);
                     
-                    if (IsOnfyCompliant(onfyReg))
+                    if (IsOnfiCompliant(onfiReg))
                     {
                         LogHelper.Log("Ok . Detect ONFY compliant chip\r\n");
-                        await CreateNewChipByONFY(onfyReg,strChipId);
+                        await CreateNewChipByONFI(onfiReg,strChipId);
                     }
                     else 
                     {
@@ -192,20 +192,20 @@ namespace NAND_Prog
 
         }
 
-        private Register CreateONFYRegister()
+        private Register CreateONFIRegister()
         {
             Operation reset = GetCommand("Reset_FFh");
             Operation readParamPage = GetCommand("ReadParameterPage_ECh");
-            Register onfyReg = new Register(0, 3 * 256, new List<Operation>() { reset, readParamPage });
+            Register onfiReg = new Register(0, 3 * 256, new List<Operation>() { reset, readParamPage });
 
-            onfyReg.parent = new LUN { id = 0 };
-            return onfyReg;
+            onfiReg.parent = new LUN { id = 0 };
+            return onfiReg;
 
 
 
 
         }
-        private async Task IdentChipByONFY(Register reg)
+        private async Task IdentChipByONFI(Register reg)
         {
             
 
@@ -221,9 +221,9 @@ namespace NAND_Prog
             await t1;
         }
 
-        private bool IsOnfyCompliant(Register onfyReg)
+        private bool IsOnfiCompliant(Register onfiReg)
         {
-            byte[] buff = onfyReg.GetContent();
+            byte[] buff = onfiReg.GetContent();
             //проверка 3 копий
             if ((buff[0] == 'O' || buff[256] == 'O' || buff[512] == 'O') &&
                (buff[1] == 'N' || buff[257] == 'N' || buff[513] == 'N') &&
@@ -235,14 +235,14 @@ namespace NAND_Prog
             return false;
         }
 
-        private async Task CreateNewChipByONFY(Register onfyReg,string chipId)
+        private async Task CreateNewChipByONFI(Register onfiReg,string chipId)
         {
-            byte[] onfy = onfyReg.GetContent();
+            byte[] onfi = onfiReg.GetContent();
 
             //Manufacturer 
-            string manufacturer = Encoding.UTF8.GetString(onfy, 32, 12).Trim();
-            string manufacturer_t = Encoding.UTF8.GetString(onfy, 32 + 256, 12).Trim();
-            string manufacturer_tt = Encoding.UTF8.GetString(onfy, 32 + 512, 12).Trim();
+            string manufacturer = Encoding.UTF8.GetString(onfi, 32, 12).Trim();
+            string manufacturer_t = Encoding.UTF8.GetString(onfi, 32 + 256, 12).Trim();
+            string manufacturer_tt = Encoding.UTF8.GetString(onfi, 32 + 512, 12).Trim();
             if (manufacturer != manufacturer_t && manufacturer != manufacturer_tt)
             {
                 manufacturer = manufacturer_t;
@@ -250,9 +250,9 @@ namespace NAND_Prog
             }
 
             //Name
-            string name = Encoding.UTF8.GetString(onfy, 32 +12, 20).Trim().ToUpper();
-            string name_t = Encoding.UTF8.GetString(onfy, 32 + 256 + 12, 20).Trim().ToUpper();
-            string name_tt = Encoding.UTF8.GetString(onfy, 32 + 512 + 12, 20).Trim().ToUpper();
+            string name = Encoding.UTF8.GetString(onfi, 32 +12, 20).Trim().ToUpper();
+            string name_t = Encoding.UTF8.GetString(onfi, 32 + 256 + 12, 20).Trim().ToUpper();
+            string name_tt = Encoding.UTF8.GetString(onfi, 32 + 512 + 12, 20).Trim().ToUpper();
             if (name != name_t && name != name_tt)
             {
                 name = name_t;
@@ -266,9 +266,9 @@ namespace NAND_Prog
             //BusWidth
             //1 ---> 16 bit
             //0 ---> 8 bit
-            string busWidth = (onfy[6] & 1) == 1 ? "x16" : "x8";
-            string busWidth_t = (onfy[6 + 256] & 1) == 1 ? "x16" : "x8";
-            string busWidth_tt = (onfy[6 + 512] & 1) == 1 ? "x16" : "x8";
+            string busWidth = (onfi[6] & 1) == 1 ? "x16" : "x8";
+            string busWidth_t = (onfi[6 + 256] & 1) == 1 ? "x16" : "x8";
+            string busWidth_tt = (onfi[6 + 512] & 1) == 1 ? "x16" : "x8";
             if (busWidth != busWidth_t && busWidth != busWidth_tt)
             {
                 busWidth = busWidth_t;
@@ -276,18 +276,18 @@ namespace NAND_Prog
             }
 
             //DataBytesPerPage
-            int dataBytesPerPage = onfy[83];
-            dataBytesPerPage <<= 8; dataBytesPerPage += onfy[82];
-            dataBytesPerPage <<= 8; dataBytesPerPage += onfy[81];
-            dataBytesPerPage <<= 8; dataBytesPerPage += onfy[80]; 
-            int dataBytesPerPage_t = onfy[83 + 256];
-            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfy[82 + 256];
-            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfy[81 + 256];
-            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfy[80 + 256];
-            int dataBytesPerPage_tt = onfy[83 + 512];
-            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfy[82 + 512];
-            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfy[81 + 512];
-            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfy[80 + 512];
+            int dataBytesPerPage = onfi[83];
+            dataBytesPerPage <<= 8; dataBytesPerPage += onfi[82];
+            dataBytesPerPage <<= 8; dataBytesPerPage += onfi[81];
+            dataBytesPerPage <<= 8; dataBytesPerPage += onfi[80]; 
+            int dataBytesPerPage_t = onfi[83 + 256];
+            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfi[82 + 256];
+            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfi[81 + 256];
+            dataBytesPerPage_t <<= 8; dataBytesPerPage_t += onfi[80 + 256];
+            int dataBytesPerPage_tt = onfi[83 + 512];
+            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfi[82 + 512];
+            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfi[81 + 512];
+            dataBytesPerPage_tt <<= 8; dataBytesPerPage_tt += onfi[80 + 512];
             if (dataBytesPerPage != dataBytesPerPage_t && dataBytesPerPage != dataBytesPerPage_tt)
             {
                 dataBytesPerPage = dataBytesPerPage_t;
@@ -295,12 +295,12 @@ namespace NAND_Prog
             }
 
             //SpareBytesPerPage
-            int spareBytesPerPage = onfy[85];
-            spareBytesPerPage <<= 8; spareBytesPerPage += onfy[84];
-            int spareBytesPerPage_t = onfy[85 + 256];
-            spareBytesPerPage_t <<= 8; spareBytesPerPage_t += onfy[84 + 256];
-            int spareBytesPerPage_tt = onfy[85 + 512];
-            spareBytesPerPage_tt <<= 8; spareBytesPerPage_tt += onfy[84 + 512];
+            int spareBytesPerPage = onfi[85];
+            spareBytesPerPage <<= 8; spareBytesPerPage += onfi[84];
+            int spareBytesPerPage_t = onfi[85 + 256];
+            spareBytesPerPage_t <<= 8; spareBytesPerPage_t += onfi[84 + 256];
+            int spareBytesPerPage_tt = onfi[85 + 512];
+            spareBytesPerPage_tt <<= 8; spareBytesPerPage_tt += onfi[84 + 512];
             if (spareBytesPerPage != spareBytesPerPage_t && spareBytesPerPage != spareBytesPerPage_tt)
             {
                 spareBytesPerPage = spareBytesPerPage_t;
@@ -308,18 +308,18 @@ namespace NAND_Prog
             }
 
             //PagesPerBlock  
-            int pagesPerBlock = onfy[95];
-            pagesPerBlock <<= 8; pagesPerBlock += onfy[94];
-            pagesPerBlock <<= 8; pagesPerBlock += onfy[93];
-            pagesPerBlock <<= 8; pagesPerBlock += onfy[92];
-            int pagesPerBlock_t = onfy[95 + 256];
-            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfy[94 + 256];
-            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfy[93 + 256];
-            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfy[92 + 256];
-            int pagesPerBlock_tt = onfy[95 + 512];
-            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfy[94 + 512];
-            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfy[93 + 512];
-            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfy[92 + 512];
+            int pagesPerBlock = onfi[95];
+            pagesPerBlock <<= 8; pagesPerBlock += onfi[94];
+            pagesPerBlock <<= 8; pagesPerBlock += onfi[93];
+            pagesPerBlock <<= 8; pagesPerBlock += onfi[92];
+            int pagesPerBlock_t = onfi[95 + 256];
+            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfi[94 + 256];
+            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfi[93 + 256];
+            pagesPerBlock_t <<= 8; pagesPerBlock_t += onfi[92 + 256];
+            int pagesPerBlock_tt = onfi[95 + 512];
+            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfi[94 + 512];
+            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfi[93 + 512];
+            pagesPerBlock_tt <<= 8; pagesPerBlock_tt += onfi[92 + 512];
             if (pagesPerBlock != pagesPerBlock_t && pagesPerBlock != pagesPerBlock_tt)
             {
                 pagesPerBlock = pagesPerBlock_t;
@@ -327,18 +327,18 @@ namespace NAND_Prog
             }
 
             //BlocksperLUN
-            int blocksPerLUN = onfy[99];
-            blocksPerLUN <<= 8; blocksPerLUN += onfy[98];
-            blocksPerLUN <<= 8; blocksPerLUN += onfy[97];
-            blocksPerLUN <<= 8; blocksPerLUN += onfy[96];
-            int blocksPerLUN_t = onfy[99 + 256];
-            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfy[98 + 256];
-            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfy[97 + 256];
-            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfy[96 + 256];
-            int blocksPerLUN_tt =  onfy[99 + 512];
-            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfy[98 + 512];
-            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfy[97 + 512];
-            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfy[96 + 512];
+            int blocksPerLUN = onfi[99];
+            blocksPerLUN <<= 8; blocksPerLUN += onfi[98];
+            blocksPerLUN <<= 8; blocksPerLUN += onfi[97];
+            blocksPerLUN <<= 8; blocksPerLUN += onfi[96];
+            int blocksPerLUN_t = onfi[99 + 256];
+            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfi[98 + 256];
+            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfi[97 + 256];
+            blocksPerLUN_t <<= 8; blocksPerLUN_t += onfi[96 + 256];
+            int blocksPerLUN_tt =  onfi[99 + 512];
+            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfi[98 + 512];
+            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfi[97 + 512];
+            blocksPerLUN_tt <<= 8; blocksPerLUN_tt += onfi[96 + 512];
             if (blocksPerLUN != blocksPerLUN_t && blocksPerLUN != blocksPerLUN_tt)
             {
                 blocksPerLUN = blocksPerLUN_t;
@@ -346,9 +346,9 @@ namespace NAND_Prog
             }
             
             //LUNs
-            int lunCount = onfy[100];
-            int lunCount_t = onfy[100 + 256];
-            int lunCount_tt =  onfy[100 + 512];
+            int lunCount = onfi[100];
+            int lunCount_t = onfi[100 + 256];
+            int lunCount_tt =  onfi[100 + 512];
             if (lunCount != lunCount_t && lunCount != lunCount_tt)
             {
                 lunCount = lunCount_t;
@@ -356,9 +356,9 @@ namespace NAND_Prog
             }
 
             //ColumnAddressCycles
-            int columnAdCycles = onfy[101] >> 4;
-            int columnAdCycles_t = onfy[101 + 256] >> 4;
-            int columnAdCycles_tt =  onfy[101 + 512] >> 4;
+            int columnAdCycles = onfi[101] >> 4;
+            int columnAdCycles_t = onfi[101 + 256] >> 4;
+            int columnAdCycles_tt =  onfi[101 + 512] >> 4;
             if (columnAdCycles != columnAdCycles_t && columnAdCycles != columnAdCycles_tt)
             {
                 columnAdCycles = columnAdCycles_t;
@@ -366,9 +366,9 @@ namespace NAND_Prog
             }
 
             //RowAddressCycles
-            int rowAdCycles = onfy[101] << 4; rowAdCycles = (byte)rowAdCycles >> 4;
-            int rowAdCycles_t = onfy[101 + 256] << 4; rowAdCycles_t = (byte)rowAdCycles_t >> 4;
-            int rowAdCycles_tt = onfy[101 + 512] << 4; rowAdCycles_tt = (byte)rowAdCycles_tt >> 4;
+            int rowAdCycles = onfi[101] << 4; rowAdCycles = (byte)rowAdCycles >> 4;
+            int rowAdCycles_t = onfi[101 + 256] << 4; rowAdCycles_t = (byte)rowAdCycles_t >> 4;
+            int rowAdCycles_tt = onfi[101 + 512] << 4; rowAdCycles_tt = (byte)rowAdCycles_tt >> 4;
             if (rowAdCycles != rowAdCycles_t && rowAdCycles != rowAdCycles_tt)
             {
                 rowAdCycles = rowAdCycles_t;
@@ -376,9 +376,9 @@ namespace NAND_Prog
             }
  
             //ECC bits
-            int eccBits = onfy[112]; //512 bytes
-            int eccBits_t = onfy[112 + 256]; //512 bytes
-            int eccBits_tt = onfy[112 + 512]; //512 bytes
+            int eccBits = onfi[112]; //512 bytes
+            int eccBits_t = onfi[112 + 256]; //512 bytes
+            int eccBits_tt = onfi[112 + 512]; //512 bytes
             if (eccBits != eccBits_t && eccBits != eccBits_tt)
             {
                 eccBits = eccBits_t;
@@ -414,7 +414,7 @@ namespace NAND_Prog
                 voltage = voltage, eccBits = eccBits };
             string chipString = JsonConvert.SerializeObject(p);
             
-           string addResult =  await ChipServer.Instance.AddONFY_compliantChipToDB(name, chipString);
+           string addResult =  await ChipServer.Instance.AddONFI_compliantChipToDB(name, chipString);
                 _owner.textBoxChipSearch.Text = name;
                 LogHelper.Log("After 5 minutes, the chip will be available for use. Wait\r\n");
                 JObject.Parse(addResult);

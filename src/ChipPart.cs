@@ -6,14 +6,14 @@ namespace NAND_Prog
     {
         protected List<ChipPart> _subParts = new List<ChipPart>();
         protected List<Operation> _operations = new List<Operation>();
-        protected int cj;
+        protected int _id;
         protected string _name;
         protected ConfigMG _confMG;
         protected bool _contentIsValid;
         protected ChipPart _parent;           
         protected bool _check;
         
-        public virtual int id { get { return cj; } set { cj = value; } }
+        public virtual int id { get { return _id; } set { _id = value; } }
         public virtual string name { get { return _name;} set { _name = value; } }
         public string fullName => Path() + "." + name;
         public virtual List<Operation> operations { get {return _operations; }
@@ -266,13 +266,13 @@ namespace NAND_Prog
         
         public virtual void SetStatus(VerifyResult stat)
         {
-            int? _stat = null;
-            if (stat == VerifyResult.Pass) _stat = 0;
-            if (stat == VerifyResult.Fail) _stat = 1;
+            int? statusCode = null;
+            if (stat == VerifyResult.Pass) statusCode = 0;
+            if (stat == VerifyResult.Fail) statusCode = 1;
 
             if (GetSubPart().Count==0)
             {
-                UpdateStatus(_stat);
+                UpdateStatus(statusCode);
                 return;
             }
 
@@ -282,16 +282,16 @@ namespace NAND_Prog
             }           
         }
 
-        public virtual void UpdateStatus(int? vase)
+        public virtual void UpdateStatus(int? statusCode)
         {      
-           if(vase==0 && _status==null)
+           if(statusCode==0 && _status==null)
             {
                 _status = true;
                 if (_parent != null) _parent.UpdateStatus(0);
                 return;
             }
 
-            if (vase==1)
+            if (statusCode==1)
             {               
                 countBadChilds++;
                if(countBadChilds==1)
@@ -302,7 +302,7 @@ namespace NAND_Prog
                 return;
             }
 
-            if (vase == -1)
+            if (statusCode == -1)
             {
                 countBadChilds--;
                 countGoodChilds++;

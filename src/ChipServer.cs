@@ -307,7 +307,7 @@ namespace NAND_Prog
 
         }
 
-        public async Task<string> AddONFY_compliantChipToDB(string newChip_Name, string JSON_chip_descr)
+        public async Task<string> AddONFI_compliantChipToDB(string newChip_Name, string JSON_chip_descr)
         {
             string result = await AddNewChipToDB(newChip_Name, JSON_chip_descr, "ONFY_compliant_chip");
             return result;

@@ -22,7 +22,7 @@ namespace NAND_Prog
             byte[] buf = new byte[_numberOfcycles];
             buf[0] = _command;
             if (width == Organization.x16)
-                return ConvertToWorld(buf);
+                return ConvertToWord(buf);
 
             return buf;
         }

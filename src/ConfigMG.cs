@@ -115,32 +115,32 @@ namespace NAND_Prog
             {
                 while (!(partParent is LUN))
                     partParent = partParent.parent;
-                var numberOfLun = partParent as LUN;
-                sign[1] = (byte) numberOfLun.id; // Id
+                var lun = partParent as LUN;
+                sign[1] = (byte) lun.id; // Id
             }
 #endregion
 
             int ind = 2;
-            byte singKod= 0;
-            ushort singCol = 0;
+            byte signCode= 0;
+            ushort signCycles = 0;
             foreach (BufMG bufMg in operation_lbm)
             {
                 if (bufMg is CommandMG)
-                    singKod = ChipPart.CLE;
+                    signCode = ChipPart.CLE;
                 if (bufMg is AddressMG)
-                     singKod= ChipPart.ALE;
+                     signCode= ChipPart.ALE;
                 if (bufMg is DataMG)
                    if ((bufMg as DataMG).direction == Direction.Out)
-                        singKod =ChipPart.WE;
+                        signCode =ChipPart.WE;
                     else
-                        singKod =ChipPart.RE;
+                        signCode =ChipPart.RE;
 
-                sign[ind] = singKod;
+                sign[ind] = signCode;
                 ind++;
-                singCol =(ushort) (bufMg.GetNumberOfCycles() / (byte) Chip.memOrg.width);
-                sign[ind] = (byte) ((singCol >> 8) & 0xFF);
+                signCycles =(ushort) (bufMg.GetNumberOfCycles() / (byte) Chip.memOrg.width);
+                sign[ind] = (byte) ((signCycles >> 8) & 0xFF);
                 ind++;
-                sign[ind] = (byte)(singCol & 0xFF);
+                sign[ind] = (byte)(signCycles & 0xFF);
                 ind++;
             }
 
@@ -166,7 +166,7 @@ namespace NAND_Prog
             return list_bm;
         }
 
-        internal ulong GetObjectAdrress()
+        internal ulong GetObjectAddress()
         {
             var obj = (_owner as IAddresable);
             return obj.GetAddress();

@@ -69,7 +69,7 @@ namespace NAND_Prog
             
             if (byteRepository != null)
                 if(width == Organization.x16)
-                    return ConvertToWorld(GetData());
+                    return ConvertToWord(GetData());
 
             return GetData();
         }
@@ -114,13 +114,13 @@ namespace NAND_Prog
             SaveData(convertedContent);
         }
 
-        private byte[] ConvertToByte(byte[] world_content)
+        private byte[] ConvertToByte(byte[] word_content)
         {
-            byte[] convContent = new byte[world_content.Length/2];
-            for (int i = 0; i < world_content.Length; i++)
+            byte[] convContent = new byte[word_content.Length/2];
+            for (int i = 0; i < word_content.Length; i++)
             {
                 if (i%2 == 0)
-                    convContent[i/2] = world_content[i];
+                    convContent[i/2] = word_content[i];
             }
             return convContent;
         }

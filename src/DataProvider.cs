@@ -474,8 +474,8 @@ namespace NAND_Prog
         internal ToolStripItem[] GetMenuItem(OperationEventArgs args)
         {
             var pr = args.selectedParts[0];
-            List<ToolStripItem> temp_mass = new List<ToolStripItem>();
-            temp_mass.Add(new ToolStripSeparator());
+            List<ToolStripItem> menuItems = new List<ToolStripItem>();
+            menuItems.Add(new ToolStripSeparator());
 
             if (pr is Register)
             {
@@ -484,7 +484,7 @@ namespace NAND_Prog
                 tsmi_SaveRegister.Tag = pr;
                 tsmi_SaveRegister.Click += SaveRegisterOperationEventHandler;
                 tsmi_SaveRegister.Enabled = true;
-                temp_mass.Add(tsmi_SaveRegister);
+                menuItems.Add(tsmi_SaveRegister);
 
                 try
                 {
@@ -494,7 +494,7 @@ namespace NAND_Prog
                     tsmi_OpenRegister.Tag = pr;
                     tsmi_OpenRegister.Click += OpenRegisterOperationEventHandler;
                     tsmi_OpenRegister.Enabled = true;
-                    temp_mass.Add(tsmi_OpenRegister);
+                    menuItems.Add(tsmi_OpenRegister);
                 }
                 catch { }
             }
@@ -504,21 +504,21 @@ namespace NAND_Prog
                     new ToolStripMenuItem("Save as a collection of files");
                 tsmi_SaveToPacked.Tag = pr;
                 tsmi_SaveToPacked.Enabled = false;
-                temp_mass.Add(tsmi_SaveToPacked);
+                menuItems.Add(tsmi_SaveToPacked);
 
                 var tsmi_Convert_JPnand_To_Bin =
                     new ToolStripMenuItem("Convert *.jpnand to *.bin");
                 tsmi_Convert_JPnand_To_Bin.Click += JPnandToBinEventHandler;
                 tsmi_Convert_JPnand_To_Bin.Enabled = true;
-                temp_mass.Add(tsmi_Convert_JPnand_To_Bin);
+                menuItems.Add(tsmi_Convert_JPnand_To_Bin);
 
                 var tsmi_Convert_Bin_To_JPnand =
                     new ToolStripMenuItem("Convert *.bin to *.jpnand");
                 tsmi_Convert_Bin_To_JPnand.Click += BinToJPnandEventHandler;
                 tsmi_Convert_Bin_To_JPnand.Enabled = true;
-                temp_mass.Add(tsmi_Convert_Bin_To_JPnand);
+                menuItems.Add(tsmi_Convert_Bin_To_JPnand);
             }
-            return temp_mass.ToArray();
+            return menuItems.ToArray();
         }
 
         public async void JPnandToBinEventHandler(object sender, EventArgs e)

@@ -16,10 +16,10 @@ namespace NAND_Prog
         /// </summary>
         static public int spArea_size => Chip.memOrg.spareBytesPP;
 
-        public override int id { get => cj;
+        public override int id { get => _id;
             set {
-                cj = value;
-                GenerateAdrress();
+                _id = value;
+                GenerateAddress();
             }
         }
 
@@ -109,7 +109,7 @@ namespace NAND_Prog
             column = 0;
         }
 
-        void GenerateAdrress()
+        void GenerateAddress()
         {
             _address = (_parent as IAddresable).GetAddress() + ((ulong)id);
             _address <<= Chip.memOrg.colAdrCycles * 8;
@@ -163,16 +163,16 @@ namespace NAND_Prog
             }
         }
 
-        public override void UpdateStatus(int? vase)
+        public override void UpdateStatus(int? statusCode)
         {
             bool? next_stat = null;
                       
-            if (vase == 0)
+            if (statusCode == 0)
             {
                 next_stat = true;
             }
 
-            if (vase == 1)
+            if (statusCode == 1)
             {
                 next_stat = false; 
             }

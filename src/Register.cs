@@ -124,13 +124,13 @@ namespace NAND_Prog
             return _content;
         }
 
-        public override void UpdateStatus(int? vase)
+        public override void UpdateStatus(int? statusCode)
         {
             bool? temp = null;
-            if (vase == 0)
+            if (statusCode == 0)
                 temp = true;
 
-            if(vase == 1)
+            if(statusCode == 1)
                 temp = false;
 
 

@@ -117,8 +117,8 @@ namespace NAND_Prog.Deployers.ChipProvider
                     EccBits = Convert.ToInt32(this.EccBits_textBox.Text)
                 }); 
                 
-                string resulet = await ChipServer.Instance.AddNewChipToDB(this.chip_name, data,this.templateChip.name);
-                var json = JObject.Parse(resulet);
+                string result = await ChipServer.Instance.AddNewChipToDB(this.chip_name, data,this.templateChip.name);
+                var json = JObject.Parse(result);
                 this.info_label.Text = (string)json["message"] + "\r\nAuthor : " + (string)json["author"] +  "\r\nChip source : \r\n";
                 this.lnkSource.Text = (string)json["source"];
                 this.info_label.Text += "To edit this chip, go to the repository at the link above";
