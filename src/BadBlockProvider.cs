@@ -147,7 +147,6 @@ namespace NAND_Prog
         {
             var part = args.selectedParts[0];
             List<ToolStripItem> menuItems = new List<ToolStripItem>();
-            var separator = new ToolStripSeparator();
             menuItems.Add(new ToolStripSeparator());
             var badBlockSubMenu = new ToolStripMenuItem("Initiate Invalid Block(s)");
             badBlockSubMenu.Click += (s, e) => { InitialInvalidBlocksEventHandler(s, e); };

@@ -536,7 +536,6 @@ namespace NAND_Prog
             {
                 if (extensionName.Equals(extention.Metadata.Name))
                 {
-                    object obj = extention.Value;
                     return extention.Value;
                 }
             }

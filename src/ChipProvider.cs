@@ -234,8 +234,6 @@ namespace NAND_Prog
 
         private void _chipView_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            ChipPart chp = e.Node.Tag as ChipPart;
-
         }
 
         private void NodeSelect(object sender, TreeViewEventArgs e)

@@ -63,9 +63,7 @@ namespace NAND_Prog
                 string responseText = response.Content.ReadAsStringAsync().Result;
 
                 JavaScriptSerializer jss = new JavaScriptSerializer();
-                List<DBChipInfo> dbHits = jss.Deserialize<List<DBChipInfo>>(responseText);
-
-                return dbHits;
+                return jss.Deserialize<List<DBChipInfo>>(responseText);
             }
             catch (Exception e)
             {
@@ -86,9 +84,7 @@ namespace NAND_Prog
                 string responseText = response.Content.ReadAsStringAsync().Result;
 
                 JavaScriptSerializer jss = new JavaScriptSerializer();
-                List<DBChipInfo> dbHits = jss.Deserialize<List<DBChipInfo>>(responseText);
-
-                return dbHits;
+                return jss.Deserialize<List<DBChipInfo>>(responseText);
             }
             catch (Exception e)
             {
@@ -207,8 +203,7 @@ namespace NAND_Prog
                     StartListenAuth();
                     System.Diagnostics.Process.Start(_baseURL + _static_uri_choose_authProvider);
 
-                    HttpListenerContext browser_requests_context = await _httpListener.GetContextAsync();
-                    browser_context = browser_requests_context;
+                    browser_context = await _httpListener.GetContextAsync();
 
                     string pURI = browser_context.Request.RawUrl;
                     HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, pURI);
@@ -216,8 +211,7 @@ namespace NAND_Prog
                     response.EnsureSuccessStatusCode();
                     MessageToSystemBrowser(browser_context.Response, LoginResult.Ok);
 
-                    string result = await response.Content.ReadAsStringAsync();
-                    return result;
+                    return await response.Content.ReadAsStringAsync();
                 }
                 catch(Win32Exception werr)
                 {
@@ -309,8 +303,7 @@ namespace NAND_Prog
 
         public async Task<string> AddONFI_compliantChipToDB(string newChip_Name, string JSON_chip_descr)
         {
-            string result = await AddNewChipToDB(newChip_Name, JSON_chip_descr, "ONFY_compliant_chip");
-            return result;
+            return await AddNewChipToDB(newChip_Name, JSON_chip_descr, "ONFY_compliant_chip");
         }
     }
 }

@@ -168,8 +168,7 @@ namespace NAND_Prog
 
         internal ulong GetObjectAddress()
         {
-            var obj = (_owner as IAddresable);
-            return obj.GetAddress();
+            return (_owner as IAddresable).GetAddress();
         }
 
         internal int GetDataSize()

@@ -355,7 +355,7 @@ namespace NAND_Prog
 
         private List<ChipPart> UnCheckEmptyPages(JPnandFileHeader fileHeader, List<ChipPart> selectedParts)
         {
-            List<ChipPart> _checked = new List<ChipPart>();
+            List<ChipPart> checkedParts = new List<ChipPart>();
 
             var iteratedPart = Chip.instance.Lun(0).MemoryArea(0).Block(0).Page(0);
             long pageOffset;
@@ -365,17 +365,17 @@ namespace NAND_Prog
                 pageReader.BaseStream.Position = FileHeaderOffset(fileHeader);
                 pageOffset = pageReader.ReadInt64();
                 for (int l = 0; l < Chip.instance.GetSubPart().Count; l++)
-                    for (int ma = 0; ma < Chip.instance.Lun(l).MemoryArea(0).GetSubPart().Count; ma++)
-                        for (int b = 0; b < Chip.instance.Lun(l).MemoryArea(0).Block(ma).GetSubPart().Count; b++)
+                    for (int b = 0; b < Chip.instance.Lun(l).MemoryArea(0).GetSubPart().Count; b++)
+                        for (int p = 0; p < Chip.instance.Lun(l).MemoryArea(0).Block(b).GetSubPart().Count; p++)
                         {
-                            iteratedPart = Chip.instance.Lun(l).MemoryArea(0).Block(ma).Page(b);
+                            iteratedPart = Chip.instance.Lun(l).MemoryArea(0).Block(b).Page(p);
 
                             if (pageOffset != iteratedPart.OffSet() + _baseOffset)// если файл не записан с 0-го стр байта чипа, так как может быть смещение исходя из параметра
                                 iteratedPart.UnCheck();
                             else
                             {
                                 if (iteratedPart.check)
-                                    _checked.Add(iteratedPart);// подготовка списка чекнутых ChipPart для дожим после операции верификации
+                                    checkedParts.Add(iteratedPart);// подготовка списка чекнутых ChipPart для дожим после операции верификации
 
                                 pageReader.BaseStream.Position += fileHeader.sizeOnePortionData;
                                 if (pageReader.BaseStream.Position < pageReader.BaseStream.Length)
@@ -385,7 +385,7 @@ namespace NAND_Prog
                 pageReader.BaseStream.Position = FileHeaderOffset(fileHeader);
             }
 
-            return _checked;
+            return checkedParts;
         }
 
         public byte[] GetData(ChipPart page)

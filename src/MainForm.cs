@@ -51,8 +51,7 @@ namespace NAND_Prog
                 string jsonString = File.ReadAllText(Path.Combine(Directory.GetCurrentDirectory(), "config.json"));
 
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
-                var data = serializer.Deserialize<Dictionary<String, String>>(jsonString);
-                return data;
+                return serializer.Deserialize<Dictionary<String, String>>(jsonString);
             }
             catch (FileNotFoundException)
             {

@@ -73,8 +73,6 @@ namespace NAND_Prog
             ChipPart parent = this;
             while (!(parent is LUN)) parent = parent.parent;
 
-            Verifycator verifycator = (Verifycator)Chip.chipprovider.GetDeployer(typeof(Verifycator));
-
             if((parent as LUN).activeSR.OperationStatus(Chip.chipprovider.lastOperation) == VerifyResult.Fail)
             {
                 UpdateStatus(1);  

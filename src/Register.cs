@@ -126,15 +126,12 @@ namespace NAND_Prog
 
         public override void UpdateStatus(int? statusCode)
         {
-            bool? temp = null;
+            _status = null;
             if (statusCode == 0)
-                temp = true;
+                _status = true;
 
             if(statusCode == 1)
-                temp = false;
-
-
-            _status = temp;
+                _status = false;
         }
 
         public override void Info()

@@ -65,8 +65,7 @@ namespace NAND_Prog
 
         void OnCreateContextMenu(object sender, OperationEventArgs args)
         {
-            ChipProvider chipprovider = sender as ChipProvider;
-            chipprovider.GetContextMenu().Items.AddRange(GetMenuItem(args));
+            (sender as ChipProvider).GetContextMenu().Items.AddRange(GetMenuItem(args));
         }
 
         internal ToolStripItem[] GetMenuItem(OperationEventArgs args)
@@ -74,7 +73,6 @@ namespace NAND_Prog
             ChipPart part = args.selectedParts[0];
             List<ToolStripItem> toolStrip = new List<ToolStripItem>();
 
-            new ToolStripSeparator();
             toolStrip.Add(new ToolStripSeparator());
 
             string opName = "last operation";
